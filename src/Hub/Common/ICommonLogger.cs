@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace EvteTo.Hub.Common
+{
+    [ComVisible(false)]
+    public interface ICommonLogger
+    {
+        /// <summary>
+        /// Callers may hold a null logger. SettingHandler guards only some of its calls.
+        /// </summary>
+        void Log(LogLevel logLevel, string logMessage);
+    }
+}
