@@ -6,7 +6,7 @@ namespace EvteTo.Hub.Common
     public interface ICommonLogger
     {
         /// <summary>
-        /// Callers may hold a null logger. SettingHandler guards only some of its calls.
+        /// Callers may hold a null logger and guard their calls.
         /// </summary>
         void Log(LogLevel logLevel, string logMessage);
     }

@@ -30,7 +30,7 @@ namespace EvteTo.WUA.ComLibrary.Hub
             if (!IsHubTestHostRunning(logger)
                    && !IsAgentRunning(logger))
             {
-                logger.Log(LogLevel.Information, "AgentService not running. Unable to retrieve settings.");
+                logger?.Log(LogLevel.Information, "AgentService not running. Unable to retrieve settings.");
 
                 return false;
             }
