@@ -1,4 +1,5 @@
 using System;
+using EvteTo.WUA.ComLibrary.Entities.Reboot;
 using EvteTo.WUA.ComLibrary.Hub;
 using EvteTo.WUA.ComLibrary.SystemReboot;
 using Xunit;
@@ -36,7 +37,7 @@ namespace EvteTo.Tests
             ulong ahead = (ulong)DateTime.Now.AddHours(1).ToFileTime();
 
             string toReboot = host.PrintedBy(() => Assert.True(reboots.AppsRequireReboot(apps, 2, 0, 0, ahead)));
-            string rebootNow = host.PrintedBy(() => Assert.True(reboots.AppsRequireReboot(null, 0, 2, 0, 0)));
+            string rebootNow = host.PrintedBy(() => Assert.True(reboots.AppsRequireReboot(null, 0, (uint)RebootControlFlags.RebootNow, 0, 0)));
 
             Assert.StartsWith($"reboot: AppsToReboot, apps: [{apps[0].Guid} Notes, {apps[1].Guid} Mail]", toReboot);
             Assert.EndsWith("timeout: 300", toReboot);
